@@ -13,6 +13,7 @@ using Interfaces.Applications.Objects;
 using RepositoryManager.Utilities;
 using RepositoryManager.Utilities.Filters;
 using ListItem = RepositoryManager.Utilities.ListItem;
+using IComponent = Interfaces.Applications.Objects.IComponent;
 
 namespace QuabeDor
 {

@@ -35,6 +35,7 @@ namespace QuabeDor
         private void NetworkCredentialsContent_Loaded(object sender, RoutedEventArgs e)
         {
             AttachViewEvents();
+            SetMessage();
             // Called explicitly, so OK starts disabled until both username and password are typed.
             SetUIControlStates();
             uiUseCurrentCheck.IsChecked = false;
@@ -161,6 +162,7 @@ namespace QuabeDor
             {
                 uiUsername.IsEnabled = false;
                 uiPassword.IsEnabled = false;
+                uiOkButton.IsEnabled = true;
             }
             else
             {

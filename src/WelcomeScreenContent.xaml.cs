@@ -39,6 +39,10 @@ namespace QuabeDor
                 uiAutoimportCheck.IsChecked = Utility.CheckAutoFtp();
             }
             catch (Exception el) { Logger.WriteLine(el.Message); }
+
+            _pingConnection = new ConnectionPing();
+            _pingConnection.PingCompleted += new PingCompletedDelegate(pingConnection_PingCompleted);
+            _pingConnection.Start();
         }
 
         private void pingConnection_PingCompleted(bool bResult, string strError)
@@ -170,7 +174,7 @@ namespace QuabeDor
             networkCredentialsDialog.Title = "Network Credentials";
             networkCredentialsDialog.State = DialogBox.States.NoFooter;
 
-            NetworkCredentialsContent ncc = new NetworkCredentialsContent();
+            NetworkCredentialsContent ncc = new NetworkCredentialsContent(msg);
             // Wiring ContentCompleted to the box lets the credentials content close this window
             // with its own result.
             ncc.ContentCompleted += new EventHandler<ContentCompletedEventArgs>(networkCredentialsDialog.OnContentCompleted);

@@ -56,6 +56,10 @@ namespace QuabeDor
             {
                 Logger.WriteLine(ex.Message);
             }
+
+            _pingConnection = new ConnectionPing();
+            _pingConnection.PingCompleted += new PingCompletedDelegate(pingConnection_PingCompleted);
+            _pingConnection.Start();
         }
 
         private void pingConnection_PingCompleted(bool bResult, string strError)
@@ -178,7 +182,7 @@ namespace QuabeDor
         {
             DialogBox box = new DialogBox { Title = "Network Credentials", State = DialogBox.States.NoFooter };
 
-            NetworkCredentialsContent content = new NetworkCredentialsContent();
+            NetworkCredentialsContent content = new NetworkCredentialsContent(msg);
             content.ContentCompleted += box.OnContentCompleted;
             box.MainContent = content;
 

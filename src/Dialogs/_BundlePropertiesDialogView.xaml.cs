@@ -12,6 +12,7 @@ namespace QuabeDor.Dialogs
             InitializeComponent();
             // The view model becomes the binding source for everything in the window.
             this.DataContext = vm;
+            vm.RequestClose += (sender, e) => Close();
         }
     }
 }

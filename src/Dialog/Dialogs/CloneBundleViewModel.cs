@@ -4,6 +4,7 @@ using System.Windows.Input;
 using Interfaces.Applications;
 using Interfaces.Applications.Objects;
 using RepositoryManager.Commands;
+using RepositoryManager.Utilities;
 
 namespace QuabeDor.Dialog.Dialogs
 {
@@ -117,15 +118,22 @@ namespace QuabeDor.Dialog.Dialogs
         {
             return new RelayCommand((o) =>
             {
-
+                if (CanCloneBundle())
+                {
+                    CloneBundle(_bundle);
+                    OnRequestClose();
+                }
             });
         }
 
         #endregion
 
+        /// <summary>
+        /// Adds the copy to the selected repository, which is then changed.
+        /// </summary>
         private void CloneBundle(IBundle bundle)
         {
-
+            BundleOperations.CloneBundle(LoadedRepositories.SelectedRepository, bundle, CloneName, CloneVersion);
         }
 
         /// <summary>

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using Interfaces.Applications.Objects;
+
+namespace RepositoryManager.Utilities.Filters
+{
+    public class ReleaseType : CheckedValuesFilter
+    {
+        public bool Driver { get; set; }
+        public bool BIOS { get; set; }
+        public bool Firmware { get; set; }
+        public bool Applications { get; set; }
+        public bool Utilities { get; set; }
+
+        protected override string Caption
+        {
+            get { return "Release Type"; }
+        }
+
+        protected override IEnumerable<string> CheckedValues()
+        {
+            return Checked(new KeyValuePair<string, bool>("Driver", Driver), new KeyValuePair<string, bool>("BIOS", BIOS),
+                new KeyValuePair<string, bool>("Firmware", Firmware), new KeyValuePair<string, bool>("Applications", Applications),
+                new KeyValuePair<string, bool>("Utilities", Utilities));
+        }
+
+        protected override IEnumerable<string> ValuesOf(IComponent component)
+        {
+            return new[] { component.ReleaseType };
+        }
+    }
+}

@@ -77,6 +77,10 @@ namespace QuabeDor
             SharedEvents.OnExportComponents += new ButtonClickDelegate(SharedEvents_OnExportComponents);
             SharedEvents.OnComponentProperties += new ButtonClickDelegate(SharedEvents_OnComponentProperties);
             SharedEvents.OnComponentsRowDoubleClick += new RowDoubleClickDelegate(ShowComponentProperties);
+
+            // Nothing is loaded yet, so no action applies.
+            SharedEvents.EnableBundlesButtons(0);
+            SharedEvents.EnableComponentsButtons(0);
         }
 
         private void AddToMainPanel(UIElement element, Dock dock)
@@ -133,9 +137,14 @@ namespace QuabeDor
 
         #region Repositories And Filters
 
+        /// <summary>
+        /// The repository is marked for refresh, so its views load even when the filters are the
+        /// same as for the last one.
+        /// </summary>
         private void SharedEvents_OnRepositorySelectionChanged(ListItem item, int index)
         {
             LoadedRepositories.SelectedRepository = (IRepository)item.Value;
+            RepositoriesToRefresh.AddRepository(LoadedRepositories.SelectedRepository);
             RepositoryContext.ClearSelections();
             SharedEvents.RefreshRepositorySummary(RepositorySummaries.SelectedRepositorySummary);
             if (m_bClient)
@@ -158,7 +167,7 @@ namespace QuabeDor
 
         /// <summary>
         /// Reloads every view of the selected repository; bDirty reloads even when the filters did
-        /// not change.
+        /// not change. The toolbar's title is always set again, as it keeps no filters of its own.
         /// </summary>
         private void RefreshViews(bool bDirty)
         {
@@ -173,7 +182,7 @@ namespace QuabeDor
             }
             SharedEvents.SetBundles(true);
             SharedEvents.RefreshComponentsViews(CurrentFilters.Filters, repository, bDirty);
-            SharedEvents.RefreshComponentsToolBar(CurrentFilters.Filters, repository, bDirty);
+            SharedEvents.RefreshComponentsToolBar(CurrentFilters.Filters, repository, true);
         }
 
         /// <summary>
@@ -293,7 +302,7 @@ namespace QuabeDor
 
         private void SharedEvents_OnAddBundles()
         {
-            IRepository source = AskRepositoryFile();
+            IRepository source = GetSelectedRepository() == null ? null : AskRepositoryFile();
             if (source != null)
             {
                 BundleOperations.AddBundles(LoadedRepositories.SelectedRepository, source);
@@ -358,7 +367,7 @@ namespace QuabeDor
 
         private void SharedEvents_OnAddComponents()
         {
-            IRepository source = AskRepositoryFile();
+            IRepository source = GetSelectedRepository() == null ? null : AskRepositoryFile();
             if (source != null)
             {
                 ComponentOperations.AddComponents(LoadedRepositories.SelectedRepository, source.Components);

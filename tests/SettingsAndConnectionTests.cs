@@ -64,7 +64,7 @@ namespace QuabeDor.Tests
         }
 
         [Fact]
-        public void ProxyWantingCredentialsThrowsUnauthorizedAccess()
+        public async Task ProxyWantingCredentialsThrowsUnauthorizedAccess()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -73,7 +73,10 @@ namespace QuabeDor.Tests
                 using (TcpClient client = listener.AcceptTcpClient())
                 using (NetworkStream stream = client.GetStream())
                 {
-                    stream.Read(new byte[4096], 0, 4096);
+                    StreamReader request = new StreamReader(stream);
+                    while (!string.IsNullOrEmpty(request.ReadLine()))
+                    {
+                    }
                     byte[] response = Encoding.ASCII.GetBytes("HTTP/1.1 407 Proxy Authentication Required\r\nProxy-Authenticate: Basic realm=\"proxy\"\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
                     stream.Write(response, 0, response.Length);
                 }
@@ -87,7 +90,7 @@ namespace QuabeDor.Tests
             }
             finally
             {
-                answer.Wait(5000);
+                await answer;
                 listener.Stop();
             }
         }

@@ -35,7 +35,7 @@ namespace RepositoryManager.Utilities.Filters
         /// Compares dotted versions part by part, numerically where both parts are numbers, so
         /// "1.10" is higher than "1.9".
         /// </summary>
-        public static int CompareVersions(string first, string second)
+        private static int CompareVersions(string first, string second)
         {
             string[] a = (first ?? "").Split('.');
             string[] b = (second ?? "").Split('.');

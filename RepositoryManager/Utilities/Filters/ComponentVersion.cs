@@ -28,7 +28,7 @@ namespace RepositoryManager.Utilities.Filters
 
         private bool IsContainsSet()
         {
-            return Contains && !string.IsNullOrEmpty(ContainsString) && ContainsString.Trim() != "";
+            return Contains && !string.IsNullOrWhiteSpace(ContainsString);
         }
 
         /// <summary>

@@ -16,8 +16,7 @@ namespace RepositoryManager.Utilities.Filters
 
         protected override IEnumerable<string> CheckedValues()
         {
-            return Checked(new KeyValuePair<string, bool>("Urgent", Urgent), new KeyValuePair<string, bool>("Recommended", Recommended),
-                new KeyValuePair<string, bool>("Optional", Optional));
+            return Checked(Urgent ? "Urgent" : null, Recommended ? "Recommended" : null, Optional ? "Optional" : null);
         }
 
         protected override IEnumerable<string> ValuesOf(IComponent component)

@@ -20,8 +20,7 @@ namespace RepositoryManager.Utilities.Filters
 
         protected override IEnumerable<string> CheckedValues()
         {
-            return Checked(new KeyValuePair<string, bool>("Rack", Rack), new KeyValuePair<string, bool>("Blade", Blade),
-                new KeyValuePair<string, bool>("Tower", Tower));
+            return Checked(Rack ? "Rack" : null, Blade ? "Blade" : null, Tower ? "Tower" : null);
         }
 
         protected override IEnumerable<string> ValuesOf(IComponent component)

@@ -20,8 +20,7 @@ namespace RepositoryManager.Utilities.Filters
 
         protected override IEnumerable<string> CheckedValues()
         {
-            return Checked(new KeyValuePair<string, bool>("Optiplex", Optiplex), new KeyValuePair<string, bool>("Latitude", Latitude),
-                new KeyValuePair<string, bool>("Precision", Precision));
+            return Checked(Optiplex ? "Optiplex" : null, Latitude ? "Latitude" : null, Precision ? "Precision" : null);
         }
 
         protected override IEnumerable<string> ValuesOf(IComponent component)

@@ -21,7 +21,7 @@ namespace RepositoryManager.Utilities.Filters
 
         public override string ToString()
         {
-            return Contains && !string.IsNullOrEmpty(PCIDeviceInfoString) && PCIDeviceInfoString.Trim() != "" ? "PCI info contains: " + PCIDeviceInfoString.Trim() : "";
+            return Contains && !string.IsNullOrWhiteSpace(PCIDeviceInfoString) ? "PCI info contains: " + PCIDeviceInfoString.Trim() : "";
         }
     }
 }

@@ -18,9 +18,7 @@ namespace RepositoryManager.Utilities.Filters
 
         protected override IEnumerable<string> CheckedValues()
         {
-            return Checked(new KeyValuePair<string, bool>("Driver", Driver), new KeyValuePair<string, bool>("BIOS", BIOS),
-                new KeyValuePair<string, bool>("Firmware", Firmware), new KeyValuePair<string, bool>("Applications", Applications),
-                new KeyValuePair<string, bool>("Utilities", Utilities));
+            return Checked(Driver ? "Driver" : null, BIOS ? "BIOS" : null, Firmware ? "Firmware" : null, Applications ? "Applications" : null, Utilities ? "Utilities" : null);
         }
 
         protected override IEnumerable<string> ValuesOf(IComponent component)

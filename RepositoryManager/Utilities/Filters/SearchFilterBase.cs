@@ -71,9 +71,12 @@ namespace RepositoryManager.Utilities.Filters
             return values.Count == 0 ? "" : Caption + ": " + string.Join(", ", values);
         }
 
-        protected static IEnumerable<string> Checked(params KeyValuePair<string, bool>[] choices)
+        /// <summary>
+        /// The values given, with null standing for a box not checked.
+        /// </summary>
+        protected static IEnumerable<string> Checked(params string[] values)
         {
-            return choices.Where(c => c.Value).Select(c => c.Key);
+            return values.Where(v => v != null);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace RepositoryManager.Utilities.Filters
 
         public override string ToString()
         {
-            return string.IsNullOrEmpty(SearchString) || SearchString.Trim() == "" ? "" : "Text: " + SearchString.Trim();
+            return string.IsNullOrWhiteSpace(SearchString) ? "" : "Text: " + SearchString.Trim();
         }
     }
 }

@@ -476,10 +476,15 @@ namespace QuabeDor
             }
             catch (Exception ex)
             {
-                Utilities.Logger.WriteLine(ex.Message);
-                MessageBox.Show(ex.Message, "Failure", MessageBoxButton.OK, MessageBoxImage.Error);
+                ShowFailure(ex);
                 return default(T);
             }
+        }
+
+        private void ShowFailure(Exception ex)
+        {
+            Utilities.Logger.WriteLine(ex.Message);
+            MessageBox.Show(ex.Message, "Failure", MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
         /// <summary>
@@ -510,7 +515,7 @@ namespace QuabeDor
             progress.ShowDialog();
             if (failure != null)
             {
-                Try<bool>(() => { throw failure; });
+                ShowFailure(failure);
             }
         }
 

@@ -146,11 +146,7 @@ namespace QuabeDor
             LoadedRepositories.SelectedRepository = (IRepository)item.Value;
             RepositoriesToRefresh.AddRepository(LoadedRepositories.SelectedRepository);
             RepositoryContext.ClearSelections();
-            SharedEvents.RefreshRepositorySummary(RepositorySummaries.SelectedRepositorySummary);
-            if (m_bClient)
-            {
-                RepositoryContext.Bundles = new List<IBundle>(LoadedRepositories.SelectedRepository.Bundles);
-            }
+            ShowSelectedRepository();
         }
 
         private void SharedEvents_OnSearchFilterChanged(SearchFilters filters, SerializedFilter selectedFilter)
@@ -190,12 +186,21 @@ namespace QuabeDor
         /// </summary>
         private void RefreshChangedRepository()
         {
+            ShowSelectedRepository();
+            RefreshViews(true);
+        }
+
+        /// <summary>
+        /// The selected repository's counts; in client mode, with no bundles view to set them, its
+        /// bundles too.
+        /// </summary>
+        private void ShowSelectedRepository()
+        {
             if (m_bClient)
             {
                 RepositoryContext.Bundles = new List<IBundle>(LoadedRepositories.SelectedRepository.Bundles);
             }
             SharedEvents.RefreshRepositorySummary(RepositorySummaries.SelectedRepositorySummary);
-            RefreshViews(true);
         }
 
         private void SharedEvents_OnBundlesTabClick()

@@ -198,13 +198,6 @@ namespace QuabeDor
                     }
                 }
                 lbFilters.SelectedIndex = 0;
-                // With only the two fixed entries there is nothing to pick, so the combo is
-                // disabled. SharedEvents_OnAddSearchFilter enables it again once the count passes
-                // 2.
-                if (lbFilters.Items.Count == 2)
-                {
-                    lbFilters.IsEnabled = false;
-                }
                 IgnoringSelectionChangedCounter -= 1;
             }
         }

@@ -237,13 +237,6 @@ namespace QuabeDor
                     catch { }
                 }
                 lbFilters.SelectedIndex = 0;
-                // With only the two fixed entries there is nothing to pick, so the combo is
-                // disabled. SharedEvents_OnAddSearchFilter enables it again once a third entry
-                // exists.
-                if (lbFilters.Items.Count == 2)
-                {
-                    lbFilters.IsEnabled = false;
-                }
 
                 IgnoringSelectionChangedCounter--;
             }

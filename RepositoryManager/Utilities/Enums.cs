@@ -19,16 +19,16 @@ namespace RepositoryManager.Utilities
 
     /// <summary>
     /// The component buttons that ComponentsContentControl enables; SharedEvents.ComponentButtons
-    /// names the same bits.
+    /// names the same bits, and ClientComponentsContentControl sends the same numbers.
     /// </summary>
     [Flags]
     public enum eMenuButtonEnableFlags
     {
-        CanEditRepo = 1,
-        CanAddBundle = 2,
-        CanEditComponent = 4,
-        CanUnAssignComponent = 8,
-        CanAssignComponent = 16
+        CanEditRepo = 2,
+        CanAddBundle = 4,
+        CanUnAssignComponent = 16,
+        CanEditComponent = 32,
+        CanAssignComponent = 128
     }
 
     /// <summary>

@@ -191,6 +191,24 @@ namespace QuabeDor.Tests
         }
 
         [Fact]
+        public void BundlesSelectedWithSelectAllAndThenHiddenAreNoLongerSelected()
+        {
+            List<IBundle> bundles = null;
+            string strError = "";
+            BundleOperations.GetBundlesData(new SearchFilters(), m_repository, ref bundles, ref strError);
+            RepositoryContext.Bundles = bundles;
+            RepositoryContext.AllBundlesSelected = true;
+            RepositoryContext.SelectAllBundles();
+            SearchFilters filters = new SearchFilters();
+            filters.AddFilter(new SearchText { SearchString = "bios" });
+
+            BundleOperations.GetBundlesData(filters, m_repository, ref bundles, ref strError);
+            RepositoryContext.Bundles = bundles;
+
+            Assert.Equal(new[] { "B-200" }, RepositoryContext.SelectedBundleIds);
+        }
+
+        [Fact]
         public void DoRefreshAnswersTheMarkOnce()
         {
             RepositoriesToRefresh.AddRepository(m_repository);

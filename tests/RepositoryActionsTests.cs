@@ -138,9 +138,9 @@ namespace QuabeDor.Tests
         {
             BundleOperations.AddBundles(m_repository, LoadedRepositories.Read(SourceCatalog));
 
-            Assert.Equal(7, m_repository.Bundles.Count);
+            Assert.Equal(4, m_repository.Bundles.Count);
             Assert.Equal(6, m_repository.Components.Count);
-            Assert.Same(m_repository.Components[0], m_repository.Bundles[6].Components[0]);
+            Assert.Same(m_repository.Components[0], m_repository.Bundles[3].Components[0]);
         }
 
         [Fact]
@@ -230,6 +230,17 @@ namespace QuabeDor.Tests
             Assert.Equal(1, added);
             Assert.Equal(6, m_repository.Components.Select(c => c.FileName).Distinct().Count());
             Assert.Equal(6, m_repository.Components.Count);
+        }
+
+        [Fact]
+        public void ComponentsAddedFromAnotherFolderAreDownloaded()
+        {
+            ComponentOperations.AddComponents(m_repository, LoadedRepositories.Read(SourceCatalog).Components);
+
+            List<string> failures = ComponentOperations.DownloadComponents(m_repository, m_repository.Components.Skip(5).ToList(), ComponentOperations.DownloadFolder, null);
+
+            Assert.Empty(failures);
+            Assert.True(File.Exists(Path.Combine(ComponentOperations.DownloadFolder, "AUDIO_DRV_C01.EXE")));
         }
 
         #endregion

@@ -39,12 +39,13 @@ namespace RepositoryManager.Utilities
 
         /// <summary>
         /// Adds the bundles of another repository, with their components; a component whose file
-        /// name the repository already holds is shared, not added twice.
+        /// name the repository already holds is shared, not added twice, and a bundle whose ID it
+        /// holds is left out.
         /// </summary>
         public static void AddBundles(IRepository repository, IRepository source)
         {
             ComponentOperations.AddComponents(repository, source.Components);
-            foreach (IBundle bundle in source.Bundles)
+            foreach (IBundle bundle in source.Bundles.Where(b => !repository.Bundles.Any(r => r.ID == b.ID)).ToList())
             {
                 Bundle added = new Bundle { ID = bundle.ID, Name = bundle.Name, Version = bundle.Version, OSType = bundle.OSType };
                 added.Components.AddRange(bundle.Components.Select(c => repository.Components.First(r => r.FileName == c.FileName)));

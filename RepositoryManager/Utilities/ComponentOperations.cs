@@ -110,7 +110,8 @@ namespace RepositoryManager.Utilities
         }
 
         /// <summary>
-        /// The address of a component's file: its Path below the repository's folder or address.
+        /// The address of a component's file: its Path, resolved against the repository's address
+        /// when it is relative.
         /// </summary>
         public static Uri GetComponentAddress(IRepository repository, IComponent component)
         {

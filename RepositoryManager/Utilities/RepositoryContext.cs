@@ -14,16 +14,30 @@ namespace RepositoryManager.Utilities
         private static readonly List<string> m_selectedBundleIds = new List<string>();
         private static readonly List<string> m_selectedComponentIds = new List<string>();
 
+        /// <summary>
+        /// The shown bundles; setting them drops the selected IDs that they lack.
+        /// </summary>
         public static List<IBundle> Bundles
         {
             get { return m_bundles; }
-            set { m_bundles = value; }
+            set
+            {
+                m_bundles = value;
+                m_selectedBundleIds.RemoveAll(id => !value.Any(b => b.ID == id));
+            }
         }
 
+        /// <summary>
+        /// The shown components; setting them drops the selected file names that they lack.
+        /// </summary>
         public static List<IComponent> Components
         {
             get { return m_components; }
-            set { m_components = value; }
+            set
+            {
+                m_components = value;
+                m_selectedComponentIds.RemoveAll(id => !value.Any(c => c.FileName == id));
+            }
         }
 
         public static List<string> SelectedBundleIds

@@ -15,7 +15,8 @@ namespace Interfaces.Applications.Objects
         string Criticality { get; }
         DateTime ReleaseDate { get; }
         /// <summary>
-        /// Where the component's file lies below the repository's folder or address.
+        /// Where the component's file lies: read relative to its repository file, it holds the full
+        /// address once loaded, so the file stays reachable wherever the component is copied.
         /// </summary>
         string Path { get; }
         List<IOperatingSystem> OperatingSystems { get; }

@@ -55,7 +55,7 @@ namespace Interfaces.Applications.Objects
                 component.ReleaseType = (string)element.Attribute("ReleaseType") ?? "";
                 component.Criticality = (string)element.Attribute("Criticality") ?? "";
                 component.ReleaseDate = DateTime.ParseExact((string)element.Attribute("ReleaseDate"), DateFormat, CultureInfo.InvariantCulture);
-                component.Path = (string)element.Attribute("Path") ?? component.FileName;
+                component.Path = new Uri(RepositoryManager.Utilities.Utility.ToUri(location), (string)element.Attribute("Path") ?? component.FileName).AbsoluteUri;
                 foreach (XElement os in element.Elements("OperatingSystem"))
                 {
                     component.OperatingSystems.Add(new OperatingSystem { OSCode = (string)os.Attribute("OSCode"), Description = (string)os.Attribute("Description"), Kind = (string)os.Attribute("Kind") });

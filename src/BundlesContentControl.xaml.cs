@@ -364,6 +364,8 @@ namespace QuabeDor
             // sortBy must be a column name of the bound table. Clearing first keeps sorting to one
             // column at a time.
             ICollectionView dataView = CollectionViewSource.GetDefaultView(dgBundles.ItemsSource);
+            if (dataView == null)
+                return;
 
             dataView.SortDescriptions.Clear();
             SortDescription sd = new SortDescription(sortBy, direction);

@@ -651,6 +651,8 @@ namespace QuabeDor
             // The ListView binds to a DataTable through DataContext, so the default view here
             // sorts by the DataTable column named after the header text.
             ICollectionView dataView = CollectionViewSource.GetDefaultView(this.dgComponents.ItemsSource);
+            if (dataView == null)
+                return;
 
             dataView.SortDescriptions.Clear();
             SortDescription sd = new SortDescription(sortBy, direction);

@@ -203,8 +203,16 @@ namespace QuabeDor
             SharedEvents.RefreshRepositorySummary(RepositorySummaries.SelectedRepositorySummary);
         }
 
+        /// <summary>
+        /// The repository is marked for refresh, so the bundles view reloads after the components
+        /// view's bundle chooser has changed the selection.
+        /// </summary>
         private void SharedEvents_OnBundlesTabClick()
         {
+            if (LoadedRepositories.SelectedRepository != null)
+            {
+                RepositoriesToRefresh.AddRepository(LoadedRepositories.SelectedRepository);
+            }
             CurrentFilters.ToggleFilters();
         }
 
@@ -500,6 +508,9 @@ namespace QuabeDor
         {
             ProgressDialog progress = new ProgressDialog { Owner = this, Text = strText, IsIndeterminate = iTotal == 0 };
             Exception failure = null;
+            bool bDone = false;
+            // The window stays open until the work has ended.
+            progress.Closing += (sender, e) => e.Cancel = !bDone;
             Action<int> report = done => Dispatcher.BeginInvoke(new Action(() =>
             {
                 progress.Value = done * 100 / iTotal;
@@ -515,7 +526,11 @@ namespace QuabeDor
                 {
                     failure = ex;
                 }
-                Dispatcher.BeginInvoke(new Action(() => progress.Close(true)));
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    bDone = true;
+                    progress.Close(true);
+                }));
             });
             progress.ShowDialog();
             if (failure != null)

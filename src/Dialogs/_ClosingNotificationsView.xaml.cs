@@ -19,6 +19,12 @@ namespace QuabeDor.Dialogs
 
             vm.RequestExitAction = resultAction;
             vm.RequestCancelAction = resultAction;
+            // Closing by the title bar sets no result yet, and counts as Cancel.
+            Closing += (sender, e) =>
+            {
+                if (DialogResult == null)
+                    DialogResult = true;
+            };
 
             DataContext = vm;
         }

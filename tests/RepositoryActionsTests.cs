@@ -45,6 +45,25 @@ namespace QuabeDor.Tests
         }
 
         [Fact]
+        public void RemovedRepositoryIsNoLongerLoadedSelectedOrToBeSaved()
+        {
+            ChangedRepositories.MarkChanged(m_repository);
+
+            LoadedRepositories.Remove(m_repository);
+
+            Assert.Empty(LoadedRepositories.Repositories);
+            Assert.Null(LoadedRepositories.SelectedRepository);
+            Assert.Empty(ChangedRepositories.Repositories);
+        }
+
+        [Fact]
+        public void DetailsNameTheRepositoryItsLocationAndCounts()
+        {
+            Assert.Equal("Name: Lab servers\nLocation: " + m_repository.Location + "\nWritable\nBundles: 3\nComponents: 5",
+                RepositoryOperations.GetDetails(m_repository));
+        }
+
+        [Fact]
         public void ComparisonListsWhatOnlyOneRepositoryHolds()
         {
             IRepository source = LoadedRepositories.Load(SourceCatalog);
@@ -208,6 +227,14 @@ namespace QuabeDor.Tests
             Assert.Equal(4, m_repository.Components.Count);
             Assert.DoesNotContain(m_repository.Bundles, b => b.Components.Contains(nic));
             Assert.Single(m_repository.Bundles[0].Components);
+        }
+
+        [Fact]
+        public void ComponentPropertiesListItsValuesAndWhatItSupports()
+        {
+            Assert.Equal("Name: PERC firmware\nFile: RAID_FW_B01.BIN\nVersion: 2.1\nRelease Type: Firmware\nCriticality: Optional\nRelease Date: "
+                + new DateTime(2010, 7, 20).ToShortDateString() + "\nOSes: Red Hat Enterprise Linux 5\nPlatforms: Acme B50\nDevices: PERC 6/i Integrated",
+                ComponentOperations.GetComponentProperties(m_repository.Components[3]));
         }
 
         [Fact]

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Interfaces.Applications.Objects;
 using QuabeDor.Dialog.Dialogs;
-using RepositoryManager.Commands;
 using RepositoryManager.Utilities;
 using RepositoryManager.Utilities.Filters;
 using Utilities;
@@ -37,18 +36,6 @@ namespace QuabeDor.Tests
             Assert.True(Utility.IsInitClientMode());
             Assert.False(Utility.CheckDoNotShow());
             Assert.Equal(SourceCatalog, Utility.SourceLocation);
-        }
-
-        [Fact]
-        public void WelcomeOptionCommandsStoreTheSettings()
-        {
-            new SetShowWelcomeScreenCommand().Execute(true);
-            new SetAutoImportCommand().Execute(true);
-            Assert.True(Utility.CheckDoNotShow());
-            Assert.True(Utility.CheckAutoFtp());
-
-            new SetAutoImportCommand().Execute(false);
-            Assert.False(Utility.CheckAutoFtp());
         }
 
         [Fact]

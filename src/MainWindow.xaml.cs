@@ -209,10 +209,7 @@ namespace QuabeDor
         /// </summary>
         private void SharedEvents_OnBundlesTabClick()
         {
-            if (LoadedRepositories.SelectedRepository != null)
-            {
-                RepositoriesToRefresh.AddRepository(LoadedRepositories.SelectedRepository);
-            }
+            RepositoriesToRefresh.AddRepository(LoadedRepositories.SelectedRepository);
             CurrentFilters.ToggleFilters();
         }
 

@@ -45,6 +45,7 @@ namespace Interfaces.Applications.Objects
             Repository repository = new Repository();
             repository.Name = (string)root.Attribute("Name") ?? "";
             repository.Location = location;
+            Uri address = RepositoryManager.Utilities.Utility.ToUri(location);
 
             foreach (XElement element in root.Elements("Component"))
             {
@@ -55,7 +56,7 @@ namespace Interfaces.Applications.Objects
                 component.ReleaseType = (string)element.Attribute("ReleaseType") ?? "";
                 component.Criticality = (string)element.Attribute("Criticality") ?? "";
                 component.ReleaseDate = DateTime.ParseExact((string)element.Attribute("ReleaseDate"), DateFormat, CultureInfo.InvariantCulture);
-                component.Path = new Uri(RepositoryManager.Utilities.Utility.ToUri(location), (string)element.Attribute("Path") ?? component.FileName).AbsoluteUri;
+                component.Path = new Uri(address, (string)element.Attribute("Path") ?? component.FileName).AbsoluteUri;
                 foreach (XElement os in element.Elements("OperatingSystem"))
                 {
                     component.OperatingSystems.Add(new OperatingSystem { OSCode = (string)os.Attribute("OSCode"), Description = (string)os.Attribute("Description"), Kind = (string)os.Attribute("Kind") });

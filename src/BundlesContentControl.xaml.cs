@@ -303,12 +303,12 @@ namespace QuabeDor
             return false;
         }
         /// <summary>
-        /// If the header was checked, unchecking it runs chkAll_Unchecked, which also clears the
-        /// rows. If it was already unchecked, no event fires and only the id list is cleared.
+        /// Runs chkAll_Unchecked directly, as the header may be unchecked already: it clears the
+        /// rows, and UpdateTotalSelect then unchecks the header.
         /// </summary>
         private void DeselectAll()
         {
-            chkAll.IsChecked = false;
+            chkAll_Unchecked(chkAll, null);
             RepositoryManager.Utilities.RepositoryContext.SelectedBundleIds.Clear();
         }
 

@@ -54,7 +54,7 @@ namespace QuabeDor
 
         private void SharedEvents_OnDeSelectAllComponents()
         {
-            this.chkAll.IsChecked = false;            
+            chkAll_Unchecked(this.chkAll, null);
             RepositoryContext.SelectedComponentIds.Clear();
         }
     
@@ -186,11 +186,10 @@ namespace QuabeDor
                     DataSet ds = new DataSet();
 
                     // we need to find out which mode to refresh the content with
-                    ListItem li = (ListItem)this.lbBundles.SelectedItem;
+                    ListItem li = (ListItem)this.lbBundles.SelectedItem ?? new ListItem("All Components", eCurrentSelection.All);
                     // The branch follows the type of the chosen combo entry's Value. An IBundle or
                     // a List<IBundle> loads by bundles, and an eCurrentSelection loads from the
-                    // whole repository. This assumes an item is selected, since li is dereferenced
-                    // without a null check.
+                    // whole repository; with no entry selected, it loads as "All Components".
                     if (lstBundlesToUse.Count == 1 && li.Value is IBundle)
                     {
                         // a single bundle is selected, show content related to it

@@ -319,12 +319,7 @@ namespace QuabeDor
             rbtMostRecentComponentVersion.IsChecked = filter.Recent;
             rbtContainsComponentVersion.IsChecked = filter.Contains;
             txtComponentVersion.Text = filter.ContainsString;
-            // IsReadOnly is only cleared here, never set. It is set back to read-only when
-            // rbtAllComponentVersion_Checked sees Contains turn off.
-            if (filter.Contains)
-            {
-                txtComponentVersion.IsReadOnly = false;
-            }
+            txtComponentVersion.IsReadOnly = !filter.Contains;
         }
 
         private void SetOSes(OperatingSystems filter)
@@ -360,10 +355,7 @@ namespace QuabeDor
             rbtAllPCI.IsChecked = filter.All;
             rbtPCIContains.IsChecked = filter.Contains;
             txtPCIContains.Text = filter.PCIDeviceInfoString;
-            if (filter.Contains)
-            {
-                txtPCIContains.IsReadOnly = false;
-            }
+            txtPCIContains.IsReadOnly = !filter.Contains;
         }
 
         private void SetReleaseDate(ReleaseDate filter)
@@ -586,9 +578,8 @@ namespace QuabeDor
         /// </summary>
         private void SharedEvents_OnRemoveRepositoryFromList()
         {
-            if (lbRepositories.Items.Count > 0)
+            if (lbRepositories.SelectedIndex >= 0)
             {
-                // SelectedIndex is -1 when nothing is selected, and RemoveAt would then throw.
                 lbRepositories.Items.RemoveAt(lbRepositories.SelectedIndex);
                 if (lbRepositories.Items.Count > 0)
                 {
@@ -600,11 +591,11 @@ namespace QuabeDor
         }
 
         /// <summary>
-        /// The Contains check compares the ListItem against ComboBoxItem wrappers.
+        /// The check compares the ListItem with the content of each ComboBoxItem wrapper.
         /// </summary>
         private void SharedEvents_OnRepositoryAdded(ListItem item, bool bSelected)
         {
-            if (!lbRepositories.Items.Contains(item))
+            if (!lbRepositories.Items.Cast<ComboBoxItem>().Any(i => item.Equals(i.Content)))
             {
                 ComboBoxItem comboBoxItem = new ComboBoxItem();
                 comboBoxItem.Content = item;
@@ -998,6 +989,7 @@ namespace QuabeDor
                     m_bSetSearch = true;
                     rbtSelectedPlatforms.IsChecked = true;
                     m_supportedPlatformsFilter.Selected = true;
+                    m_supportedPlatformsFilter.All = false;
                     m_bSetSearch = false;
                 }
                 else if (rbtSelectedPlatforms.IsChecked.Value && m_supportedPlatformsFilter.SelectedPlatforms.Count == 0)
@@ -1005,6 +997,7 @@ namespace QuabeDor
                     m_bSetSearch = true;
                     rbtAllPlatforms.IsChecked = true;
                     m_supportedPlatformsFilter.All = true;
+                    m_supportedPlatformsFilter.Selected = false;
                     m_bSetSearch = false;
                 }
                 AddFilter(m_supportedPlatformsFilter);

@@ -66,9 +66,9 @@ namespace QuabeDor
       
         private void SharedEvents_OnDeSelectAllComponents()
         {
-            // Unchecking here also runs chkAll_Unchecked with m_bDoCheck set, which clears the row
-            // "Selected" values too.
-            chkAll.IsChecked = false;
+            // Run directly, as the header may be unchecked already: it clears the row "Selected"
+            // values, and UpdateTotalSelect then unchecks the header.
+            chkAll_Unchecked(chkAll, null);
             RepositoryContext.SelectedComponentIds.Clear();
         }
 
@@ -211,9 +211,8 @@ namespace QuabeDor
                 {
                     DataSet dsNew = new DataSet();
 
-                    // Assumes a bundle entry is selected; with none, li is null and the type
-                    // checks below throw.
-                    ListItem li = (ListItem)lbBundles.SelectedItem;
+                    // With no entry selected, loads as the "All Components" entry does.
+                    ListItem li = (ListItem)lbBundles.SelectedItem ?? new ListItem("All Components", eCurrentSelection.All);
 
                     // Single bundle, bundle list and empty bundle list all load by bundles; only
                     // the eCurrentSelection entries load by repository.

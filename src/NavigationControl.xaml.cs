@@ -366,10 +366,7 @@ namespace QuabeDor
             rbtMostRecentComponentVersion.IsChecked = filter.Recent;
             rbtContainsComponentVersion.IsChecked = filter.Contains;
             txtComponentVersion.Text = filter.ContainsString;
-            if (filter.Contains)
-            {
-                txtComponentVersion.IsReadOnly = false;
-            }
+            txtComponentVersion.IsReadOnly = !filter.Contains;
         }
 
         private void SetOSes(RepositoryManager.Utilities.Filters.OperatingSystems filter)
@@ -409,10 +406,7 @@ namespace QuabeDor
             rbtAllPCI.IsChecked = filter.All;
             rbtPCIContains.IsChecked = filter.Contains;
             txtPCIContains.Text = filter.PCIDeviceInfoString;
-            if (filter.Contains)
-            {
-                txtPCIContains.IsReadOnly = false;
-            }
+            txtPCIContains.IsReadOnly = !filter.Contains;
         }
 
         private void SetReleaseDate(ReleaseDate filter)
@@ -670,7 +664,7 @@ namespace QuabeDor
         /// </summary>
         private void SharedEvents_OnRemoveRepositoryFromList()
         {
-            if (lbRepositories.Items.Count > 0)
+            if (lbRepositories.SelectedIndex >= 0)
             {
                 lbRepositories.Items.RemoveAt(lbRepositories.SelectedIndex);
                 if (lbRepositories.Items.Count > 0)
@@ -686,11 +680,11 @@ namespace QuabeDor
         }
 
         /// <summary>
-        /// The comparison is made against the wrapping ComboBoxItem entries, not ListItem values.
+        /// The comparison is made against the ListItem inside each wrapping ComboBoxItem.
         /// </summary>
         private void SharedEvents_OnRepositoryAdded(ListItem item, bool bSelected)
         {
-            if (!lbRepositories.Items.Contains(item))
+            if (!lbRepositories.Items.Cast<ComboBoxItem>().Any(i => item.Equals(i.Content)))
             {
                 ComboBoxItem i = new ComboBoxItem();
                 i.Content = item;
@@ -1152,6 +1146,7 @@ namespace QuabeDor
                     m_bSetSearch = true;
                     rbtSelectedPlatforms.IsChecked = true;
                     m_supportedPlatformsFilter.Selected = true;
+                    m_supportedPlatformsFilter.All = false;
                     m_bSetSearch = false;
                 }
                 else if (rbtSelectedPlatforms.IsChecked.Value && m_supportedPlatformsFilter.SelectedPlatforms.Count == 0)
@@ -1159,6 +1154,7 @@ namespace QuabeDor
                     m_bSetSearch = true;
                     rbtAllPlatforms.IsChecked = true;
                     m_supportedPlatformsFilter.All = true;
+                    m_supportedPlatformsFilter.Selected = false;
                     m_bSetSearch = false;
                 }
                 AddFilter(m_supportedPlatformsFilter);
@@ -1372,7 +1368,7 @@ namespace QuabeDor
                     else
                     {
                         txtPCIContains.IsReadOnly = true;
-                        txtBundlesCount.Text = "";
+                        txtPCIContains.Text = "";
                     }
                 }
                 if (e.RoutedEvent.Name == "Checked")

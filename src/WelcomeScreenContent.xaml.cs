@@ -86,7 +86,7 @@ namespace QuabeDor
             string strError = "";
             try
             {
-                if (Utility.CheckConnection(ref strError))
+                if (!Utility.CheckConnection(ref strError))
                 {
                     System.Windows.MessageBox.Show(strError, "Connection Failure", MessageBoxButton.OK, MessageBoxImage.Information);
                 }
@@ -94,7 +94,7 @@ namespace QuabeDor
                 {
                     if (bShowErrorMsg)
                     {
-                        System.Windows.MessageBox.Show(strError, "Connection Failure", MessageBoxButton.OK, MessageBoxImage.Information);
+                        System.Windows.MessageBox.Show("The connection is available.", "Connection", MessageBoxButton.OK, MessageBoxImage.Information);
                     }
                 }
             }

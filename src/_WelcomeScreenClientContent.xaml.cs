@@ -108,7 +108,7 @@ namespace QuabeDor
                 {
                     if (bShowErrorMsg)
                     {
-                        MessageBox.Show(strMessage, "Connection Failure", MessageBoxButton.OK, MessageBoxImage.Information);
+                        MessageBox.Show("The connection is available.", "Connection", MessageBoxButton.OK, MessageBoxImage.Information);
                     }
                 }
             }

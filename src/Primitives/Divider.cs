@@ -164,17 +164,9 @@ namespace QuabeDor.Primitives
             _pen1.StartLineCap = StartLineCap;
             _pen2.StartLineCap = StartLineCap;
 
-            // For odd thicknesses the half-pixel shift keeps each line on whole pixels; for even
-            // ones both lines share the same centre line. A fractional thickness such as 1.5 takes
-            // the 0.5 branch.
-            if (LineThickness % 2 == 0)
-            {
-                _slip = 0;
-            }
-            else
-            {
-                _slip = 0.5;
-            }
+            // Each line's centre sits half a thickness from the edge, so the two lines meet there
+            // side by side; with thickness 1 that keeps both on whole pixels.
+            _slip = LineThickness / 2;
 
             if (IsDashedLine)
             {

@@ -174,9 +174,9 @@ namespace QuabeDor.Primitives
             _rec.Y = -(_numRects / 2 + ShadowGrow - ShadowOffsetY);
             _rec.Width = (_numRects / 2 + ShadowGrow) * 2;
             _rec.Height = (_numRects / 2 + ShadowGrow) * 2;
-            // Integer division before widening, so 180 / 7 gives 25. A softness of 0 throws
-            // DivideByZeroException, and above 180 the step becomes 0.
-            _inc = 180 / _numRects; // increment along the curve
+            // Integer division before widening, so 180 / 7 gives 25. A softness of 0 draws nothing,
+            // and above 180 the step becomes 0.
+            _inc = _numRects > 0 ? 180 / _numRects : 0; // increment along the curve
             InvalidateVisual();
         }
 

@@ -89,9 +89,9 @@ namespace QuabeDor.Primitives
             rec.Height = Pos(ActualHeight - 2);
 
             double alpha = GlowColor.A;
-            // Integer division. A softness of 1 throws DivideByZeroException, and a softness of 0
-            // or less skips the loop entirely.
-            double inc = 180 / (steps - 1);
+            // Integer division. A softness of 1 draws its single outline at full strength, and a
+            // softness of 0 or less skips the loop entirely.
+            double inc = steps > 1 ? 180 / (steps - 1) : 0;
 
             for (int i = 0; i < steps; ++i)
             {

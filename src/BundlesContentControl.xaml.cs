@@ -86,7 +86,7 @@ namespace QuabeDor
         }
         private void RefreshView(RepositoryManager.Utilities.Filters.SearchFilters filters, Interfaces.Applications.Objects.IRepository repository, bool bDirtyFlag)
         {
-            string strCost = "";
+            string strError = "";
             try
             {
                 if (!bDirtyFlag)
@@ -102,7 +102,7 @@ namespace QuabeDor
                     m_strSearch = filters.ToString();
 
                     List<Interfaces.Applications.Objects.IBundle> bundlesArray = new List<Interfaces.Applications.Objects.IBundle>();
-                    DataSet dsView = RepositoryManager.Utilities.BundleOperations.GetBundlesData(filters, repository, ref bundlesArray, ref strCost);
+                    DataSet dsView = RepositoryManager.Utilities.BundleOperations.GetBundlesData(filters, repository, ref bundlesArray, ref strError);
                     RepositoryManager.Utilities.RepositoryContext.Bundles = bundlesArray;
                     if (dsView != null)
                     {

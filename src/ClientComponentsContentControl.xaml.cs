@@ -490,11 +490,11 @@ namespace QuabeDor
         /// Matches the id against the File Name column and returns whether a row was found and
         /// marked.
         /// </summary>
-        private bool SetSelectedRow(string strBundleId)
+        private bool SetSelectedRow(string strComponentId)
         {            
             foreach (DataRowView drv in this.dgComponents.Items)
             {
-                if (drv["File Name"] != null && drv["File Name"].ToString() == strBundleId)
+                if (drv["File Name"] != null && drv["File Name"].ToString() == strComponentId)
                 {                   
                     drv["Selected"] = true;                       
                     return true;

@@ -29,13 +29,13 @@ namespace QuabeDor
         /// lbFilters and subtracts one afterwards, so lbFilters_SelectionChanged does nothing while
         /// any of them is still in progress.
         /// </summary>
-        private int m_IngoringTabChangeCount;
+        private int m_IgnoringSelectionChangedCounter;
         private bool m_bHandlingManageFilters;
 
         private int IgnoringSelectionChangedCounter
         {
-            get { return m_IngoringTabChangeCount; }
-            set { m_IngoringTabChangeCount = value; }
+            get { return m_IgnoringSelectionChangedCounter; }
+            set { m_IgnoringSelectionChangedCounter = value; }
         }
 
         private bool HandlingManageFilters
@@ -447,7 +447,7 @@ namespace QuabeDor
             {
                 List<IPlatform> platforms = new List<IPlatform>();
                 string error = "";
-                if (RepositoryOperations.GetSytemsForRepository(LoadedRepositories.SelectedRepository, ref platforms, ref error))
+                if (RepositoryOperations.GetSystemsForRepository(LoadedRepositories.SelectedRepository, ref platforms, ref error))
                 {
                     Utility.SortList(ref platforms);
                     foreach (IPlatform platform in platforms)

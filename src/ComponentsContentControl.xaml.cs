@@ -83,12 +83,12 @@ namespace QuabeDor
 
             // The row checkbox Tag is bound to the "File Name" column, so selection ids are file
             // names, not bundle ids.
-            string strBundleId = chk.Tag.ToString();
+            string strComponentId = chk.Tag.ToString();
 
             // Guard keeps each id in the list once.
-            if (!RepositoryContext.SelectedComponentIds.Contains(strBundleId))
+            if (!RepositoryContext.SelectedComponentIds.Contains(strComponentId))
             {
-                RepositoryContext.SelectedComponentIds.Add(strBundleId);
+                RepositoryContext.SelectedComponentIds.Add(strComponentId);
             }
 
 
@@ -104,9 +104,9 @@ namespace QuabeDor
         private void chkRowSelected_Unchecked(object sender, RoutedEventArgs e)
         {
             CheckBox chk = (CheckBox)e.Source;
-            string strBundleId = chk.Tag.ToString();
+            string strComponentId = chk.Tag.ToString();
 
-            RepositoryContext.SelectedComponentIds.Remove(strBundleId);
+            RepositoryContext.SelectedComponentIds.Remove(strComponentId);
             // Unticking any single row ends the select-all state.
             RepositoryContext.AllComponentsSelected = false;
 
@@ -543,12 +543,12 @@ namespace QuabeDor
         /// <summary>
         /// Ticks the first row whose "File Name" equals the id and reports whether one matched.
         /// </summary>
-        private bool SetSelectedRow(string strBundleId)
+        private bool SetSelectedRow(string strComponentId)
         {
             bool bFound = false;
             foreach (DataRowView drv in dgComponents.Items)
             {
-                if (drv["File Name"] != null && (drv["File Name"].ToString() == strBundleId))
+                if (drv["File Name"] != null && (drv["File Name"].ToString() == strComponentId))
                 {
                     drv["Selected"] = true;
                     bFound = true;
@@ -644,9 +644,9 @@ namespace QuabeDor
                 {
                     return;
                 }
-                DataRowView headerClicked = dgComponents.ItemContainerGenerator.ItemFromContainer(originalSource) as DataRowView;
+                DataRowView row = dgComponents.ItemContainerGenerator.ItemFromContainer(originalSource) as DataRowView;
 
-                if (headerClicked != null)
+                if (row != null)
                 {
 
                     DataRowView drv = dgComponents.SelectedItem as DataRowView;

@@ -40,7 +40,7 @@ namespace QuabeDor
         /// lbFilters_SelectionChanged does nothing. A counter rather than a flag lets these
         /// sections nest, for example SyncFilter called from inside another guarded block.
         /// </summary>
-        private int m_IngoringTabChangeCount;
+        private int m_IgnoringSelectionChangedCounter;
         /// <summary>
         /// True while SetSearch copies a filter set into the controls, so the Checked,
         /// SelectionChanged and timer handlers don't write those values straight back as user
@@ -59,8 +59,8 @@ namespace QuabeDor
 
         private int IgnoringSelectionChangedCounter
         {
-            get { return m_IngoringTabChangeCount; }
-            set { m_IngoringTabChangeCount = value; }
+            get { return m_IgnoringSelectionChangedCounter; }
+            set { m_IgnoringSelectionChangedCounter = value; }
         }
 
         private bool HandlingManageFilters
@@ -527,7 +527,7 @@ namespace QuabeDor
                 List<IPlatform> platforms = new List<IPlatform>();
                 filter.ToString();
                 string strResult = "";
-                if (RepositoryOperations.GetSytemsForRepository(LoadedRepositories.SelectedRepository, ref platforms, ref strResult))
+                if (RepositoryOperations.GetSystemsForRepository(LoadedRepositories.SelectedRepository, ref platforms, ref strResult))
                 {
                     Utility.SortList(ref platforms);
                     foreach (IPlatform platform in platforms)

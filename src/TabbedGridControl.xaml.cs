@@ -12,12 +12,12 @@ namespace QuabeDor
             InitializeComponent();
             // Index 0 is the Bundles tab and index 1 is the Components tab. Reordering the XAML
             // tabs changes which handler each tab gets.
-            TabItem oTabDevices = (TabItem)this.TabsControl1.Items[0];
-            TabItem oTabSystems = (TabItem)this.TabsControl1.Items[1];
+            TabItem oTabBundles = (TabItem)this.TabsControl1.Items[0];
+            TabItem oTabComponents = (TabItem)this.TabsControl1.Items[1];
             // Passing true receives presses that the TabItem has already marked handled while
             // selecting itself; a plain handler would not run.
-            oTabDevices.AddHandler(UIElement.MouseDownEvent, new System.Windows.Input.MouseButtonEventHandler(TabBundles_MouseDown), true);
-            oTabSystems.AddHandler(UIElement.MouseDownEvent, new System.Windows.Input.MouseButtonEventHandler(TabComponents_MouseDown), true);
+            oTabBundles.AddHandler(UIElement.MouseDownEvent, new System.Windows.Input.MouseButtonEventHandler(TabBundles_MouseDown), true);
+            oTabComponents.AddHandler(UIElement.MouseDownEvent, new System.Windows.Input.MouseButtonEventHandler(TabComponents_MouseDown), true);
 
             RepositoryManager.Utilities.SharedEvents.OnSelectBundlesTab += new RepositoryManager.Utilities.ButtonClickDelegate(SharedEvents_OnSelectBundlesTab);
             RepositoryManager.Utilities.SharedEvents.OnSelectComponentsTab += new RepositoryManager.Utilities.ButtonClickDelegate(SharedEvents_OnSelectComponentsTab);
@@ -25,27 +25,27 @@ namespace QuabeDor
 
         void SharedEvents_OnSelectComponentsTab()
         {
-            TabItem oTabSystems = (TabItem)this.TabsControl1.Items[1];
-            oTabSystems.IsSelected = true;
+            TabItem oTabComponents = (TabItem)this.TabsControl1.Items[1];
+            oTabComponents.IsSelected = true;
         }
 
         void SharedEvents_OnSelectBundlesTab()
         {
-            TabItem oTabDevices = (TabItem)this.TabsControl1.Items[0];
-            oTabDevices.IsSelected = true;
+            TabItem oTabBundles = (TabItem)this.TabsControl1.Items[0];
+            oTabBundles.IsSelected = true;
         }
 
         void TabBundles_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             if (e.ChangedButton == System.Windows.Input.MouseButton.Left)
             {
-                TabItem oTabDevices = (TabItem)this.TabsControl1.Items[0];
+                TabItem oTabBundles = (TabItem)this.TabsControl1.Items[0];
                 // The tab event is raised only when switching from the other tab. The initial
                 // empty value lets the first click through, and tabs selected through SharedEvents
                 // do not update it.
-                if (m_strPrevButton != oTabDevices.Name)
+                if (m_strPrevButton != oTabBundles.Name)
                     RepositoryManager.Utilities.SharedEvents.BundlesTabClick();
-                m_strPrevButton = oTabDevices.Name;
+                m_strPrevButton = oTabBundles.Name;
             }
         }
 
@@ -53,10 +53,10 @@ namespace QuabeDor
         {
             if (e.ChangedButton == System.Windows.Input.MouseButton.Left)
             {
-                TabItem oTabSystems = (TabItem)this.TabsControl1.Items[1];
-                if (m_strPrevButton != oTabSystems.Name)
+                TabItem oTabComponents = (TabItem)this.TabsControl1.Items[1];
+                if (m_strPrevButton != oTabComponents.Name)
                     RepositoryManager.Utilities.SharedEvents.ComponentsTabClick();
-                m_strPrevButton = oTabSystems.Name;
+                m_strPrevButton = oTabComponents.Name;
             }
         }
 

@@ -118,12 +118,12 @@ namespace QuabeDor
         /// </summary>
         private void ShowConnectionErrorAlert(string msg)
         {
-            DialogBox databasePathAlertDialog = new DialogBox();
-            databasePathAlertDialog.Title = "Internet Connection Failure!";
-            databasePathAlertDialog.State = DialogBox.States.Failure;
+            DialogBox connectionErrorAlertDialog = new DialogBox();
+            connectionErrorAlertDialog.Title = "Internet Connection Failure!";
+            connectionErrorAlertDialog.State = DialogBox.States.Failure;
             AlertContentControl errorContent = new AlertContentControl();
             errorContent.Content = msg;
-            databasePathAlertDialog.MainContent = errorContent;
+            connectionErrorAlertDialog.MainContent = errorContent;
             Button okButton = new Button() { Content = "OK" };
             okButton.IsDefault = true;
             okButton.Click += (sender, rea) =>
@@ -140,8 +140,8 @@ namespace QuabeDor
             StackPanel sp = new StackPanel() { Orientation = Orientation.Horizontal };
             sp.Children.Add(detailsButton);
             sp.Children.Add(okButton);
-            databasePathAlertDialog.FooterContent = sp;
-            databasePathAlertDialog.ShowDialog();
+            connectionErrorAlertDialog.FooterContent = sp;
+            connectionErrorAlertDialog.ShowDialog();
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace RepositoryManager.Utilities
         /// <summary>
         /// The repository's distinct platforms, by brand and model.
         /// </summary>
-        public static bool GetSytemsForRepository(IRepository repository, ref List<IPlatform> platforms, ref string strError)
+        public static bool GetSystemsForRepository(IRepository repository, ref List<IPlatform> platforms, ref string strError)
         {
             platforms = repository.Components.SelectMany(c => c.Platforms)
                 .GroupBy(p => p.BrandName + " " + p.ModelName).Select(g => g.First()).ToList();

@@ -706,7 +706,7 @@ namespace QuabeDor
                         // Reloads the filter from its file so the latest saved contents are
                         // applied. If loading fails, the in-memory copy kept in the list item is
                         // used instead.
-                        SerializedFilter loadedFilter = SearchUtilities.GetSearchFilter(selectedFilter.FileName, ref error) as SerializedFilter;
+                        SerializedFilter loadedFilter = SearchUtilities.GetSearchFilter(selectedFilter.FileName, ref error);
                         if (loadedFilter != null)
                         {
                             selectedFilter = loadedFilter;

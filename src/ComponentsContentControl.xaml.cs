@@ -348,27 +348,27 @@ namespace QuabeDor
             // Each true flag is ORed into one bit mask sent to SharedEvents.
             if (bEditRepo)
             {
-                iUseFlags = (int)(iUseFlags | (int)eMenuButtonEnableFlags.CanEditRepo);
+                iUseFlags = iUseFlags | (int)eMenuButtonEnableFlags.CanEditRepo;
             }
 
             if (bAddBundle)
             {
-                iUseFlags = (int)(iUseFlags | (int)eMenuButtonEnableFlags.CanAddBundle);
+                iUseFlags = iUseFlags | (int)eMenuButtonEnableFlags.CanAddBundle;
             }
             if (bEditComponent)
             {
-                iUseFlags = (int)(iUseFlags | (int)eMenuButtonEnableFlags.CanEditComponent);
+                iUseFlags = iUseFlags | (int)eMenuButtonEnableFlags.CanEditComponent;
             }
 
             if (bUnAssignBundle)
             {
-                iUseFlags = (int)(iUseFlags | (int)eMenuButtonEnableFlags.CanUnAssignComponent);
+                iUseFlags = iUseFlags | (int)eMenuButtonEnableFlags.CanUnAssignComponent;
             }
 
 
             if (bAssignSelectedComponents)
             {
-                iUseFlags = (int)(iUseFlags | (int)eMenuButtonEnableFlags.CanAssignComponent);
+                iUseFlags = iUseFlags | (int)eMenuButtonEnableFlags.CanAssignComponent;
             }
 
             SharedEvents.EnableComponentsButtons(iUseFlags);
@@ -670,7 +670,7 @@ namespace QuabeDor
 
                     // The select-all column header holds a CheckBox, not a string, so it gives
                     // null and is skipped.
-                    string strClicked = (string)(headerClicked.Content as string);
+                    string strClicked = headerClicked.Content as string;
 
                     // Check to see if its All, do nothing
                     if (String.IsNullOrEmpty(strClicked) || strClicked.Contains("All")) return;

@@ -819,7 +819,7 @@ namespace QuabeDor
                     if (!HandlingManageFilters)
                     {
                         string strResult = string.Empty;
-                        SerializedFilter searchFilter = SearchUtilities.GetSearchFilter(selectedFilter.FileName, ref strResult) as SerializedFilter;
+                        SerializedFilter searchFilter = SearchUtilities.GetSearchFilter(selectedFilter.FileName, ref strResult);
                         if (searchFilter != null)
                         {
                             selectedFilter = searchFilter;

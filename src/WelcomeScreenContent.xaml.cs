@@ -158,7 +158,7 @@ namespace QuabeDor
             DependencyObject currentControl = requestor;
             if (currentControl != null)
             {
-                parentPopUp = Window.GetWindow(currentControl as DependencyObject) as DialogBox;
+                parentPopUp = Window.GetWindow(currentControl) as DialogBox;
 
                 if (parentPopUp != null)
                 {

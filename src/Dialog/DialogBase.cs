@@ -20,9 +20,9 @@ namespace QuabeDor.Dialog
         public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(DialogBase));
 
         public DialogBox.States State { get { return (DialogBox.States)GetValue(StateProperty); } set { SetValue(StateProperty, value); } }
-        public object HeaderContent { get { return (object)GetValue(HeaderContentProperty); } set { SetValue(HeaderContentProperty, value); } }
-        public object MainContent { get { return (object)GetValue(MainContentProperty); } set { SetValue(MainContentProperty, value); } }
-        public object FooterContent { get { return (object)GetValue(FooterContentProperty); } set { SetValue(FooterContentProperty, value); } }
+        public object HeaderContent { get { return GetValue(HeaderContentProperty); } set { SetValue(HeaderContentProperty, value); } }
+        public object MainContent { get { return GetValue(MainContentProperty); } set { SetValue(MainContentProperty, value); } }
+        public object FooterContent { get { return GetValue(FooterContentProperty); } set { SetValue(FooterContentProperty, value); } }
         public string Title { get { return (string)GetValue(TitleProperty); } set { SetValue(TitleProperty, value); } }
 
         static DialogBase()

@@ -12,8 +12,8 @@ namespace QuabeDor.Dialog
         public enum States { Normal, Information, Caution, Failure, Success, NoHeader, NoFooter, NoHeaderOrFooter };
 
         public States State { get { return (States)GetValue(StateProperty); } set { SetValue(StateProperty, value); } }
-        public object MainContent { get { return (object)GetValue(MainContentProperty); } set { SetValue(MainContentProperty, value); } }
-        public object FooterContent { get { return (object)GetValue(FooterContentProperty); } set { SetValue(FooterContentProperty, value); } }
+        public object MainContent { get { return GetValue(MainContentProperty); } set { SetValue(MainContentProperty, value); } }
+        public object FooterContent { get { return GetValue(FooterContentProperty); } set { SetValue(FooterContentProperty, value); } }
 
         public DialogBox() { InitializeComponent(); }
 

@@ -129,7 +129,7 @@ namespace QuabeDor.Primitives
         /// </summary>
         static private void OnGlowPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((d as FrameworkElement)as UIElement).InvalidateVisual();
+            (d as UIElement).InvalidateVisual();
         }
     }
 }

@@ -155,7 +155,7 @@ namespace QuabeDor.Primitives
                         FlowDirection.LeftToRight,
                         typeFace,
                         FontSize,
-                        (Brush)Shadow);
+                        Shadow);
             // With the default offsets of 2 and 2, the shadow is drawn 2 units right of and 2
             // units below the text, which starts at (0,0). Padding is not taken into account.
             System.Windows.Point pt = new System.Windows.Point(ShadowXOffset, ShadowYOffset);

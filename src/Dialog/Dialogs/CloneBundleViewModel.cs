@@ -32,8 +32,7 @@ namespace QuabeDor.Dialog.Dialogs
             _bundle = bundle;
             Name = _bundle.Name;
             Version = _bundle.Version;
-            // The as cast gives null instead of throwing when OSType is not a string.
-            OSType = _bundle.OSType as String;
+            OSType = _bundle.OSType;
 
             // Example: a bundle named "Foo" gets the default copy name "Foo ( Copy )"; the copy's
             // version starts equal to the source's.

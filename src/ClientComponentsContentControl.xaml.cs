@@ -318,19 +318,19 @@ namespace QuabeDor
             }
 
             if (bDelete)
-                iFlags |= 2;
+                iFlags |= (int)eMenuButtonEnableFlags.CanEditRepo;
 
             if (bCompare)
-                iFlags |= 4;
+                iFlags |= (int)eMenuButtonEnableFlags.CanAddBundle;
 
             if (bEdit)
-                iFlags |= 32;
+                iFlags |= (int)eMenuButtonEnableFlags.CanEditComponent;
 
             if (bHistory)
-                iFlags |= 16;
+                iFlags |= (int)eMenuButtonEnableFlags.CanUnAssignComponent;
 
             if (bPreview)
-                iFlags |= 128;
+                iFlags |= (int)eMenuButtonEnableFlags.CanAssignComponent;
 
             SharedEvents.EnableComponentsButtons(iFlags);
         }

@@ -268,7 +268,6 @@ namespace QuabeDor
         private void EnableDisableEditButtons()
         {            
             int iFlags = 0;
-            bool bExport = !m_bFtpTorritixCom;
             bool bDelete = !m_bFtpTorritixCom;
             bool bCompare = !m_bFtpTorritixCom;
             bool bEdit = false;

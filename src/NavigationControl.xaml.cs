@@ -224,13 +224,11 @@ namespace QuabeDor
 
                 item = new ListItem("Manage Search Filters", "");
                 lbFilters.Items.Add(item);
-                SerializedFilter ctFilter;
                 foreach (object obj in lstSerializedFilters)
                 {
-                    ctFilter = null;
                     try
                     {
-                        ctFilter = (SerializedFilter)obj;
+                        SerializedFilter ctFilter = (SerializedFilter)obj;
                         item = new ListItem(ctFilter.FilterName, ctFilter);
                         lbFilters.Items.Add(item);
                     }
@@ -443,8 +441,7 @@ namespace QuabeDor
                 }
                 for (int i = filter.SelectedOSes.Count - 1; i >= 0; i--)
                 {
-                    ListItem itemToSelect = null;
-                    itemToSelect = FindOsItem(filter.SelectedOSes[i], operatingSystems);
+                    ListItem itemToSelect = FindOsItem(filter.SelectedOSes[i], operatingSystems);
                     if (itemToSelect != null)
                     {
                         lbOses.SelectedItems.Add(itemToSelect);
@@ -608,8 +605,7 @@ namespace QuabeDor
                 // Walking backwards mirrors SetOSesList. Any ID no longer in the list is skipped.
                 for (int i = filter.SelectedDevices.Count - 1; i >= 0; i--)
                 {
-                    ListItem itemToSelect = null;
-                    itemToSelect = FindDeviceItem(filter.SelectedDevices[i]);
+                    ListItem itemToSelect = FindDeviceItem(filter.SelectedDevices[i]);
                     if (lbDevices.Items.Contains(itemToSelect))
                     {
                         lbDevices.SelectedItems.Add(itemToSelect);
@@ -769,8 +765,7 @@ namespace QuabeDor
         /// </summary>
         private void SyncFilter()
         {
-            SerializedFilter selected = null;
-            selected = CurrentFilters.SelectedFilter;
+            SerializedFilter selected = CurrentFilters.SelectedFilter;
             m_filters = selected != null ? selected.Filters : new RepositoryManager.Utilities.Filters.SearchFilters();
 
             // call set filters on local
@@ -938,8 +933,7 @@ namespace QuabeDor
         {
             try
             {
-                bool bIsChecked = radioButton.IsChecked.Value;
-                return bIsChecked;
+                return radioButton.IsChecked.Value;
             }
             catch (Exception ex)
             {

@@ -86,7 +86,6 @@ namespace QuabeDor
             }
             else
             {
-                myCred = null;
                 string strUserName = uiUsername.Text;
                 string strDomain = "";
                 // do not change the order of checks Please

@@ -154,11 +154,9 @@ namespace QuabeDor
             {
                 return;
             }
-            DialogBox parentPopUp = null;
-            DependencyObject currentControl = requestor;
-            if (currentControl != null)
+            if (requestor != null)
             {
-                parentPopUp = Window.GetWindow(currentControl) as DialogBox;
+                DialogBox parentPopUp = Window.GetWindow(requestor) as DialogBox;
 
                 if (parentPopUp != null)
                 {

@@ -162,14 +162,11 @@ namespace QuabeDor
             if (requestor == null)
                 return;
 
-            DialogBox parentBox = null;
-
-            DependencyObject parent = requestor;
-            if (parent != null)
+            if (requestor != null)
             {
                 // Walks from the clicked element to its host window; does nothing unless that
                 // window is a DialogBox.
-                parentBox = Window.GetWindow(parent) as DialogBox;
+                DialogBox parentBox = Window.GetWindow(requestor) as DialogBox;
                 if (parentBox != null)
                 {
                     parentBox.DialogResult = true;

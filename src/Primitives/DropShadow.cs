@@ -156,8 +156,7 @@ namespace QuabeDor.Primitives
 
         static private void OnShadowPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            DropShadow temp = (d as DropShadow);
-            temp.SetProperties();
+            (d as DropShadow).SetProperties();
 
         }
 

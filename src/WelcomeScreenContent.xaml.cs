@@ -154,15 +154,12 @@ namespace QuabeDor
             {
                 return;
             }
-            if (requestor != null)
-            {
-                DialogBox parentPopUp = Window.GetWindow(requestor) as DialogBox;
+            DialogBox parentPopUp = Window.GetWindow(requestor) as DialogBox;
 
-                if (parentPopUp != null)
-                {
-                    parentPopUp.DialogResult = true;
-                    parentPopUp.Close();
-                }
+            if (parentPopUp != null)
+            {
+                parentPopUp.DialogResult = true;
+                parentPopUp.Close();
             }
         }
 

@@ -162,16 +162,13 @@ namespace QuabeDor
             if (requestor == null)
                 return;
 
-            if (requestor != null)
+            // Walks from the clicked element to its host window; does nothing unless that
+            // window is a DialogBox.
+            DialogBox parentBox = Window.GetWindow(requestor) as DialogBox;
+            if (parentBox != null)
             {
-                // Walks from the clicked element to its host window; does nothing unless that
-                // window is a DialogBox.
-                DialogBox parentBox = Window.GetWindow(requestor) as DialogBox;
-                if (parentBox != null)
-                {
-                    parentBox.DialogResult = true;
-                    parentBox.Close();
-                }
+                parentBox.DialogResult = true;
+                parentBox.Close();
             }
         }
 
